@@ -55,7 +55,7 @@ public class LanguageSystemBehaviour : MonoBehaviour
             if (Application.systemLanguage == SystemLanguage.Portuguese)
                 PlayerPrefs.SetInt (LanguagePrefName, 0);
             else if (Application.systemLanguage == SystemLanguage.Turkish)
-                PlayerPrefs.SetInt (LanguagePrefName, 3);
+                PlayerPrefs.SetInt (LanguagePrefName, 2);
             else
                 PlayerPrefs.SetInt (LanguagePrefName, 1);
 
