@@ -2,6 +2,7 @@
 // placeholders for the art), builds scene 0 as the scene file would, then reads commands, one a
 // line, runs 0.6 s of frames after each and prints what the screen shows.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -146,7 +147,7 @@ public static class Example
         control.MoneyDisplay[1] = Label("Coins", shop);
         language.LanguageSelector = Add<Dropdown>("Language", settings);
         language.Languages = new[] { new Language { LanguageName = "Português" }, new Language { LanguageName = "English" }, new Language { LanguageName = "Türkçe" } };
-        language.LanguageTextScript = new System.Collections.Generic.List<LanguageText>();
+        language.LanguageTextScript = new List<LanguageText>();
         control.GraphicsSelector = Add<Dropdown>("Graphics", settings);
         control.SensivityTitle = Label("Sensitivity title", settings);
         control.SensivitySlider = Add<Slider>("Sensitivity", settings);
@@ -204,6 +205,7 @@ public static class Example
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Append("").Append("").ToArray();
         int.TryParse(words[1], out int number);
+        int.TryParse(words[2], out int second);
         float seconds = .6f;
         ControladorGeral control = Find<ControladorGeral>();
         PlayerScript ball = Find<PlayerScript>();
@@ -221,7 +223,7 @@ public static class Example
             case "drag":
                 foreach ((TouchPhase phase, float x) in new[] { (TouchPhase.Began, 0f), (TouchPhase.Moved, 1f), (TouchPhase.Ended, 1f) })
                 {
-                    Input.touches = new[] { new Touch { phase = phase, position = new Vector2(x * number, x * int.Parse(words[2])) } };
+                    Input.touches = new[] { new Touch { phase = phase, position = new Vector2(x * number, x * second) } };
                     EngineHost.Frame();
                 }
                 Input.touches = new Touch[0];
@@ -317,7 +319,7 @@ public static class Example
         PauseMenuManager menus = Find<PauseMenuManager>();
         PlayerScript ball = Find<PlayerScript>();
         StringBuilder screen = new StringBuilder();
-        screen.AppendLine($"menu {menus.MenuSelected} ({MenuNames[menus.MenuSelected]}) | level {control.ThisLevel.text} -> {control.NextLevel.text} | score {control.ScoreText.text} | coins {control.Money} | progress {control.ProgressBar.value}/{control.ProgressBar.maxValue} | tower {Find<BuildingRotation>().RotatePivot.eulerAngles.y:0}°");
+        screen.AppendLine($"menu {menus.MenuSelected} ({MenuNames[menus.MenuSelected]}) | level {control.ThisLevel.text} -> {control.NextLevel.text} | score {control.ScoreText.text} | coins {control.Money} | progress {control.ProgressBar.value}/{control.ProgressBar.maxValue} | tower {Find<BuildingRotation>().RotatePivot.eulerAngles.y:0}°, {Whole(Find<TestBuilder>().transform)} layers whole");
         if (control.BestScoreC.alpha > 0)
             screen.AppendLine("best-score panel: " + control.BestScoreC.GetComponent<Text>().text.Replace("\n", " "));
         screen.AppendLine(ball == null ? "ball: gone" : $"ball: {(control.PlayerIsAlive ? "alive" : "dead")}, invulnerable {ball.Invu}, power-up {ball.WithPowerUp}, passes in a row {Find<TestBuilder>().PlayerPasedWithoutTouch}, fire {ball.Particle2.isPlaying}, velocity {ball.GetComponent<Rigidbody>().velocity}");
@@ -328,6 +330,9 @@ public static class Example
             Items(control.RateMenu.transform, screen);
         return screen.ToString().TrimEnd();
     }
+
+    /// <summary>A broken layer has let its pieces go; a splash has none.</summary>
+    static int Whole(Transform tower) => Enumerable.Range(0, tower.childCount).Count(i => tower.GetChild(i).childCount > 0);
 
     static void Items(Transform menu, StringBuilder screen)
     {

@@ -463,14 +463,8 @@ namespace UnityEngine
     {
         public AudioClip clip, lastPlayed;
         public float pitch = 1f;
-        public int plays;
-        public void Play() => PlayOneShot(clip);
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            lastPlayed = clip;
-            plays++;
-        }
+        public void Play() => lastPlayed = clip;
+        public void PlayOneShot(AudioClip clip) => lastPlayed = clip;
     }
 
     public class ParticleSystem : Component
@@ -537,7 +531,7 @@ namespace UnityEngine
             destroys.Clear();
             routines.Clear();
             PlayerPrefs.DeleteAll();
-            (time, frame, Random.generator) = (0, 0, new System.Random(0));
+            (time, frame, Random.generator, SceneManager.pending) = (0, 0, new System.Random(0), null);
             (Input.touches, Input.keyDown, Application.isEditor, Application.isPlaying) = (new Touch[0], KeyCode.None, false, true);
             Application.systemLanguage = SystemLanguage.English;
         }

@@ -88,12 +88,11 @@ public class GameTests
     {
         Example.Begin();
         string screen = Run("menu 3", "fall", "fall");
-        Assert.Contains("score 3 | coins 0 | progress 2/5", screen);
+        Assert.Contains("score 3 | coins 0 | progress 2/5 | tower 0°, 4 layers whole", screen);
         Assert.Contains("passes in a row 2, fire True", screen);
         Assert.DoesNotContain("best-score panel", screen);
         Assert.Equal(3, PlayerPrefs.GetInt("NewBestScore"));
         TestBuilder builder = Find<TestBuilder>();
-        Assert.Equal(0, builder.transform.GetChild(0).childCount);
         Assert.Equal(1.2f, builder.GetComponent<AudioSource>().pitch, 3);
         Assert.Equal("pass", builder.GetComponent<AudioSource>().lastPlayed.name);
         screen = Run("bounce", "fall");
