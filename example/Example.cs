@@ -198,7 +198,8 @@ public static class Example
         powerUp.AddComponent<PowerUpScript>();
     }
 
-    static T Find<T>() => EngineHost.Live<T>().FirstOrDefault();
+    /// <summary>The first live T in the scene, or null.</summary>
+    public static T Find<T>() => EngineHost.Live<T>().FirstOrDefault();
 
     /// <summary>Runs one command, then 0.6 s of frames (or the wait), and tells what the screen shows.</summary>
     public static string Command(string line)
@@ -289,7 +290,7 @@ public static class Example
         return Screen();
     }
 
-    /// <summary>What the ball would fall onto, straight down the tower.</summary>
+    /// <summary>Puts the ball back over the tower's axis and tells what it would fall onto.</summary>
     static RaycastHit? Below(PlayerScript ball)
     {
         if (ball == null)
@@ -304,10 +305,17 @@ public static class Example
     {
         ball.transform.position = part.position + new Vector3(0, part.localScale.y / 2 + .5f, 0);
         Collider partCollider = part.GetComponent<Collider>();
-        if (partCollider.enabled && contact.enabled)
+        if (!partCollider.enabled || !contact.enabled)
+            return;
+        if (trigger)
         {
-            part.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? contact : new Collision());
-            ball.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", trigger ? partCollider : new Collision());
+            part.SendMessage("OnTriggerEnter", contact);
+            ball.SendMessage("OnTriggerEnter", partCollider);
+        }
+        else
+        {
+            part.SendMessage("OnCollisionEnter", new Collision());
+            ball.SendMessage("OnCollisionEnter", new Collision());
         }
     }
 

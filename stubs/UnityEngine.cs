@@ -557,10 +557,9 @@ namespace UnityEngine
         {
             frame++;
             Awaken();
-            foreach (Behaviour behaviour in Live<Behaviour>().Where(b => b.started && b.enabled && !b.Dead))
-                Call(behaviour, "FixedUpdate");
-            foreach (Behaviour behaviour in Live<Behaviour>().Where(b => b.started && b.enabled && !b.Dead))
-                Call(behaviour, "Update");
+            foreach (string message in new[] { "FixedUpdate", "Update" })
+                foreach (Behaviour behaviour in Live<Behaviour>().Where(b => b.started && b.enabled && !b.Dead))
+                    Call(behaviour, message);
             foreach (Routine routine in routines.ToArray())
                 if (routine.owner.Dead)
                     routines.Remove(routine);

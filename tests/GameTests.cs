@@ -12,8 +12,6 @@ public class GameTests
 {
     public GameTests() => EngineHost.Reset();
 
-    static T Find<T>() => EngineHost.Live<T>().FirstOrDefault();
-
     static string Run(params string[] commands)
     {
         string screen = null;
@@ -31,7 +29,7 @@ public class GameTests
         if (savedLevel > 0)
             PlayerPrefs.SetInt("NewLevelSave", savedLevel);
         string screen = Example.Begin();
-        ControladorGeral control = Find<ControladorGeral>();
+        ControladorGeral control = Example.Find<ControladorGeral>();
         Assert.Equal(layers, control.NumberOfLayers);
         Assert.Contains($"level {Math.Max(savedLevel, 1)} -> {Math.Max(savedLevel, 1) + 1} | score 0 | coins 0 | progress 0/{layers - 1}", screen);
         Assert.Equal(Math.Max(savedLevel, 1), PlayerPrefs.GetInt("NewLevelSave"));
@@ -45,8 +43,9 @@ public class GameTests
     public void TheTowerIsBuiltDownFromItsPrefabsInTheLevelsStyle()
     {
         Example.Begin();
-        Transform tower = Find<TestBuilder>().transform;
-        TypeOfStype style = Find<ControladorGeral>().Styles[Find<ControladorGeral>().NumberOfStyle];
+        Transform tower = Example.Find<TestBuilder>().transform;
+        ControladorGeral control = Example.Find<ControladorGeral>();
+        TypeOfStype style = control.Styles[control.NumberOfStyle];
         Assert.Equal(6, tower.childCount);
         Transform first = tower.GetChild(0), final = tower.GetChild(5);
         Assert.Equal(-15f, final.position.y, 3);
@@ -71,11 +70,11 @@ public class GameTests
         Example.Begin();
         Run("menu 3", "fall");
         string screen = Run("bounce");
-        PlayerScript ball = Find<PlayerScript>();
+        PlayerScript ball = Example.Find<PlayerScript>();
         Assert.Contains("passes in a row 0, fire False, velocity (0, 23.4, 0)", screen);
         Assert.Equal("squish", ball.GetComponent<AudioSource>().lastPlayed.name);
         Assert.Equal("BouncAnimation", ball.Anim.GetComponent<Animator>().state);
-        Assert.Equal("Splash(Clone)", Find<TestBuilder>().transform.GetChild(6).name);
+        Assert.Equal("Splash(Clone)", Example.Find<TestBuilder>().transform.GetChild(6).name);
         ball.SendMessage("OnCollisionEnter", new Collision());
         EngineHost.Frame();
         Assert.False(ball.GetComponent<CapsuleCollider>().enabled);
@@ -92,7 +91,7 @@ public class GameTests
         Assert.Contains("passes in a row 2, fire True", screen);
         Assert.DoesNotContain("best-score panel", screen);
         Assert.Equal(3, PlayerPrefs.GetInt("NewBestScore"));
-        TestBuilder builder = Find<TestBuilder>();
+        TestBuilder builder = Example.Find<TestBuilder>();
         Assert.Equal(1.2f, builder.GetComponent<AudioSource>().pitch, 3);
         Assert.Equal("pass", builder.GetComponent<AudioSource>().lastPlayed.name);
         screen = Run("bounce", "fall");
@@ -115,7 +114,7 @@ public class GameTests
     {
         Example.Begin();
         Assert.Contains("invulnerable True, power-up True", Run("menu 3", "powerup"));
-        Assert.Null(Find<PowerUpScript>());
+        Assert.Null(Example.Find<PowerUpScript>());
         string screen = Run("fall", "bounce", "hit");
         Assert.Contains("ball: alive, invulnerable True, power-up True, passes in a row 1", screen);
         Assert.Contains("power-up False", Run("wait 5"));
@@ -126,7 +125,7 @@ public class GameTests
     {
         Application.systemLanguage = SystemLanguage.Portuguese;
         Example.Begin();
-        AdsManager ads = Find<AdsManager>();
+        AdsManager ads = Example.Find<AdsManager>();
         string screen = Run("menu 3", "fall", "hit");
         Assert.Contains("menu 1 (death)", screen);
         Assert.Contains("ball: gone", screen);
@@ -136,7 +135,7 @@ public class GameTests
         screen = Run("wait 15");
         Assert.Contains("menu 0 (main) | level 1 -> 2 | score 0 | coins 0 | progress 0/5", screen);
         Assert.Contains("ball: alive", screen);
-        Assert.Same(ads, Find<AdsManager>());
+        Assert.Same(ads, Example.Find<AdsManager>());
     }
 
     [Fact]
@@ -157,7 +156,7 @@ public class GameTests
     public void EscapeGoesBackToTheMainMenuExceptFromDeathAndWin()
     {
         Example.Begin();
-        PauseMenuManager menus = Find<PauseMenuManager>();
+        PauseMenuManager menus = Example.Find<PauseMenuManager>();
         Assert.Contains("menu 0 (main)", Run("menu 4", "escape"));
         Assert.True(menus.BackGround.bools["On"]);
         Run("menu 3");
@@ -226,7 +225,7 @@ public class GameTests
         Assert.Contains("Price: EQUIPAR", screen);
         Assert.Contains("coins 10", screen);
         Run("shop buy", "retry");
-        Assert.Equal("Football ball(Clone)", Find<PlayerScript>().CustomMesh.name);
+        Assert.Equal("Football ball(Clone)", Example.Find<PlayerScript>().CustomMesh.name);
         screen = Run("menu 4");
         Assert.Contains("Skin:   Football  ", screen);
         Assert.Contains("Price: EQUIPADO", screen);
@@ -240,7 +239,7 @@ public class GameTests
         TextWriter console = Console.Out, output = new StringWriter();
         Console.SetOut(output);
         Example.Begin();
-        AdsManager ads = Find<AdsManager>();
+        AdsManager ads = Example.Find<AdsManager>();
         Run("retry", "retry");
         int banners = Count(output, "Ad: banner");
         Run("retry");
@@ -250,7 +249,7 @@ public class GameTests
         Console.SetOut(console);
         Assert.NotEqual(0, banners);
         Assert.Equal(1, fresh);
-        Assert.Same(ads, Find<AdsManager>());
+        Assert.Same(ads, Example.Find<AdsManager>());
         Assert.Single(EngineHost.Live<AdsManager>());
         Assert.Equal(1, Count(output, "Ad: interstitial"));
     }
