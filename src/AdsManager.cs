@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Survives scene loads. On each load a duplicate tagged AdsManager may appear; the copy that is
-/// not found by tag passes the load count on and destroys itself.
+/// not the kept instance passes the load count on and destroys itself.
 /// </summary>
 public class AdsManager : MonoBehaviour
 {
@@ -15,8 +15,16 @@ public class AdsManager : MonoBehaviour
     public int Times;
     GameObject Clone;
     public bool VendoPropaganda;
+    // The instance that survives scene loads: the first one awake. A tag search may return either copy.
+    public static GameObject Kept;
 
     ControladorGeral ControladorG;
+
+    private void Awake()
+    {
+        if (Kept == null)
+            Kept = this.gameObject;
+    }
 
     private void Start()
     {
@@ -34,12 +42,11 @@ public class AdsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// FindGameObjectWithTag returns a single object, so whichever instance it finds is kept and
-    /// receives the Times increment.
+    /// The kept instance receives the Times increment; any other copy destroys itself.
     /// </summary>
     void OnLevelWasLoaded(int level)
     {
-        Clone = GameObject.FindGameObjectWithTag("AdsManager");
+        Clone = Kept;
         if (Clone != this.gameObject)
         {
             Clone.GetComponent<AdsManager>().Times++;
@@ -51,7 +58,7 @@ public class AdsManager : MonoBehaviour
 
     public void DestroyClone()
     {
-        Clone = GameObject.FindGameObjectWithTag("AdsManager");
+        Clone = Kept;
 
         // Times counts scene loads. From 4 up, the banner is torn down and the count is reset to
         // 1, so the check below requests fresh ads. Loads 2 and 3 keep the current banner.
@@ -65,8 +72,8 @@ public class AdsManager : MonoBehaviour
         {
             RequestNewAd();
             ControladorG = GameObject.FindGameObjectWithTag("ControladorGeral").GetComponent<ControladorGeral>();
-            // Points the game controller at the instance that was found by tag, so calls reach the
-            // manager that stays alive.
+            // Points the game controller at the kept instance, so calls reach the manager that
+            // stays alive.
             ControladorG.ADSM = Clone.GetComponent<AdsManager>();
         }
     }
@@ -82,6 +89,8 @@ public class AdsManager : MonoBehaviour
 
     private void RequestBanner()
     {
+        if (this.bannerView != null)
+            this.bannerView.Destroy();
         this.bannerView = new BannerView(appId, AdSize.Banner, AdPosition.Bottom);
         AdRequest request = new AdRequest.Builder().Build();
         if (!(request == null))
@@ -95,6 +104,8 @@ public class AdsManager : MonoBehaviour
     public void RequestInsterstitial()
     {
 
+        if (this.interstitial != null)
+            this.interstitial.Destroy();
         // Initialize an InterstitialAd.
         this.interstitial = new InterstitialAd(InsterstialappID);
 
@@ -122,11 +133,10 @@ public class AdsManager : MonoBehaviour
 
     public void ShowInsterstitial()
     {
-        // Set before the load check, so it stays true when nothing was loaded to show.
-        VendoPropaganda = true;
-
+        // Set only when an ad is shown; closing it clears the flag.
         if (this.interstitial.IsLoaded())
         {
+            VendoPropaganda = true;
             this.interstitial.Show();
             Debug.Log("Showing interstitial.");
         }

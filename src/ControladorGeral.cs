@@ -91,7 +91,7 @@ public class ControladorGeral : MonoBehaviour
         if(!PlayerPrefs.HasKey(LevelPrefName))
         {
             SaveData(LevelPrefName, 1);
-            LoadData(LevelPrefName, Level);
+            LoadData(LevelPrefName, PlayerPrefs.GetInt(LevelPrefName));
         }
         else 
         {
@@ -137,13 +137,13 @@ public class ControladorGeral : MonoBehaviour
         if(!PlayerPrefs.HasKey(MoneyPrefName))
         {
             SaveData(MoneyPrefName, 0);
-            LoadData(MoneyPrefName, Money);
+            LoadData(MoneyPrefName, PlayerPrefs.GetInt(MoneyPrefName));
         }
         else 
         {
             LoadData(MoneyPrefName, PlayerPrefs.GetInt(MoneyPrefName));
         }
-        ADSM = GameObject.FindGameObjectWithTag("AdsManager").GetComponent<AdsManager>();
+        ADSM = AdsManager.Kept.GetComponent<AdsManager>();
         Application.targetFrameRate = 300;
         PauseM = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<PauseMenuManager>();
         ThisLevel.text = Level.ToString();

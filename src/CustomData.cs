@@ -117,8 +117,7 @@ public class CustomData : MonoBehaviour
     //CUSTOM
     public void LoadData (int PrefValue)
     {
-        // The same value is used both as an ID and as an index into CustomP, so each skin's ID
-        // must equal its position in the array.
+        // The value is a skin ID; UpdateEverything finds its position in CustomP.
         CustomIDused = PrefValue;
         UpdateEverything ();
     }
@@ -126,8 +125,8 @@ public class CustomData : MonoBehaviour
     public void UpdateEverything ()
     {
         UpdateArrayNumber ();
-        Player.UpdatePlayerMesh (CustomP [CustomIDused].CustomGameObject);
-        Shop.ReceiveInfo (CustomIDused);
+        Player.UpdatePlayerMesh (CustomP [NumberOfCustomInArray].CustomGameObject);
+        Shop.ReceiveInfo (NumberOfCustomInArray);
     }
 
     public void ChangedMesh (int ID)

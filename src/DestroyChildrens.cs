@@ -77,9 +77,9 @@ public class DestroyChildrens : MonoBehaviour
         {
             for (int i = 0; i < Childrens.Length; i++)
             {
-                // The downward part scales with frame time: at 60 fps it is 5500 / 60 ≈ 91.7 per
+                // The downward force scales with frame time: at 60 fps it is 5500 / 60 ≈ 91.7 per
                 // frame.
-                Childrens [i].GetComponent<Rigidbody> ().AddForce (transform.position.x, -5500 * Time.deltaTime, transform.position.z);
+                Childrens [i].GetComponent<Rigidbody> ().AddForce (0, -5500 * Time.deltaTime, 0);
             }
         }
     }

@@ -60,7 +60,7 @@ public class ShopScript : MonoBehaviour
 
         if (CustomD.CustomP [CustomInt].AlreadyHave)
         {
-            if (CustomInt == CustomD.CustomIDused)
+            if (CustomD.CustomP [CustomInt].ID == CustomD.CustomIDused)
                 PriceDisplay.text = "EQUIPADO";
             else
                 PriceDisplay.text = "EQUIPAR";
@@ -92,10 +92,9 @@ public class ShopScript : MonoBehaviour
                 CustomD.CustomP [CustomInt].AlreadyHave = true;
             }
         }
-        else if (CustomInt != CustomD.CustomIDused)
+        else if (CustomD.CustomP [CustomInt].ID != CustomD.CustomIDused)
         {
-            // The shop position is passed on as the skin ID.
-            CustomD.ChangedMesh (CustomInt);
+            CustomD.ChangedMesh (CustomD.CustomP [CustomInt].ID);
             CustomD.UpdateEverything ();
         }
 

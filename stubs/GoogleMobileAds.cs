@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api), an ad service this machine can't
 // reach: no network. LoadAd loads; Show prints one line naming the ad; an interstitial is then
-// closed at once, as when the player closes it; Destroy unloads.
+// closed at once, as when the player closes it; Destroy unloads, and a banner prints that it is gone.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -40,7 +40,12 @@ namespace GoogleMobileAds.Api
                 Console.WriteLine("Ad: banner " + adUnitId);
         }
 
-        public void Destroy() => loaded = false;
+        public void Destroy()
+        {
+            if (loaded)
+                Console.WriteLine("Ad: removed banner " + adUnitId);
+            loaded = false;
+        }
     }
 
     public class InterstitialAd

@@ -211,12 +211,15 @@ public class GameTests
         Assert.DoesNotContain("Question", Run("later"));
     }
 
-    [Fact]
-    public void TheShopSellsAndEquipsSkins()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(7)]
+    public void TheShopSellsAndEquipsSkins(int footballId)
     {
         PlayerPrefs.SetInt("Money", 30);
         Example.Begin();
-        string screen = Run("menu 4", "shop prev", "shop buy");
+        Example.Find<CustomData>().CustomP[1].ID = footballId;
+        string screen = Run("retry", "menu 4", "shop prev", "shop buy");
         Assert.Contains("Skin:   Planet  ", screen);
         Assert.Contains("Price: COMPRAR <size=44><color=#F85151>H$ 60</color></size>", screen);
         Assert.Contains("Price: EQUIPADO", Run("shop next"));
@@ -240,14 +243,15 @@ public class GameTests
         Console.SetOut(output);
         Example.Begin();
         AdsManager ads = Example.Find<AdsManager>();
+        int banners = Count(output, "Ad: banner") - Count(output, "Ad: removed banner");
         Run("retry", "retry");
-        int banners = Count(output, "Ad: banner");
+        int shown = Count(output, "Ad: banner");
         Run("retry");
-        int fresh = Count(output, "Ad: banner") - banners;
+        int fresh = Count(output, "Ad: banner") - shown;
         for (int deaths = 0; deaths < 10 && Count(output, "Ad: interstitial") == 0; deaths++)
             Run("menu 3", "hit", "retry");
         Console.SetOut(console);
-        Assert.NotEqual(0, banners);
+        Assert.Equal(1, banners);
         Assert.Equal(1, fresh);
         Assert.Same(ads, Example.Find<AdsManager>());
         Assert.Single(EngineHost.Live<AdsManager>());
