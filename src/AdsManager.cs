@@ -90,7 +90,7 @@ public class AdsManager : MonoBehaviour
     private void RequestBanner()
     {
         if (this.bannerView != null)
-            this.bannerView.Destroy();
+            DestroyAd();
         this.bannerView = new BannerView(appId, AdSize.Banner, AdPosition.Bottom);
         AdRequest request = new AdRequest.Builder().Build();
         if (!(request == null))
