@@ -93,7 +93,7 @@ public class AdsManager : MonoBehaviour
             DestroyAd();
         this.bannerView = new BannerView(appId, AdSize.Banner, AdPosition.Bottom);
         AdRequest request = new AdRequest.Builder().Build();
-        if (!(request == null))
+        if (request != null)
         {
             //// Load the banner with the request.
             this.bannerView.LoadAd(request);

@@ -63,8 +63,7 @@ public class CustomData : MonoBehaviour
             PlayerPrefs.SetInt (CustomP [x].ID.ToString (), 1);
         else
         {
-            int i = 0;
-            PlayerPrefs.SetInt (CustomP [x].ID.ToString (), i);
+            PlayerPrefs.SetInt (CustomP [x].ID.ToString (), 0);
         }
 
         if (PlayerPrefs.GetInt (CustomP [x].ID.ToString ()) == 0)

@@ -27,7 +27,7 @@ public class DestroyChildrens : MonoBehaviour
 
             Rb = Childrens [i].AddComponent<Rigidbody> ();
             Rb.mass = 1;
-            Childrens [i].GetComponent<Rigidbody> ().isKinematic = true;
+            Rb.isKinematic = true;
         }
     }
 

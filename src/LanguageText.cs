@@ -18,8 +18,7 @@ public class LanguageText : MonoBehaviour
     {
         // Needs an object tagged "MenuManager" carrying a LanguageSystemBehaviour.
         LanguageSystem = GameObject.FindGameObjectWithTag("MenuManager").GetComponent<LanguageSystemBehaviour>();
-        LanguageText LanguageText = this;
-        LanguageSystem.LanguageTextScript.Add(LanguageText);
+        LanguageSystem.LanguageTextScript.Add(this);
 
     }
 

@@ -157,8 +157,7 @@ public class PlayerScript : MonoBehaviour
             Destroy(CustomMesh);
         }
 
-        var Localm = Instantiate(Mesh, CustomSlot.position, CustomSlot.rotation);
-        CustomMesh = Localm;
+        CustomMesh = Instantiate(Mesh, CustomSlot.position, CustomSlot.rotation);
         CustomMesh.transform.parent = CustomSlot;
         CustomMesh.transform.localScale = new Vector3(1, 1, 1);
     }

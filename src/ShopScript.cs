@@ -46,8 +46,7 @@ public class ShopScript : MonoBehaviour
 
     public void UpdateDisplay ()
     {
-        Sprite ImageToChange = CustomD.CustomP [CustomInt].ShowcaseImage;
-        DisplayImage.sprite = ImageToChange;
+        DisplayImage.sprite = CustomD.CustomP [CustomInt].ShowcaseImage;
 
         CustomName.text = "  " + CustomD.CustomP [CustomInt].Name + "  ";
 
