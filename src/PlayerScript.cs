@@ -268,7 +268,8 @@ public class PlayerScript : MonoBehaviour
             AudioS.clip = SquishSound;
             AudioS.Play();
 
-            // A bounce without invulnerability resets the score via TestB.
+            // A bounce without invulnerability puts the passes in a row and the points per pass back,
+            // via TestB.
             if (!Invu)
             { 
                 TestB.ResetScoreGetPoints();

@@ -7,7 +7,7 @@ using Xunit;
 // The engine's state is static and shared: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job, each through the start's scene and its commands.</summary>
+/// <summary>Tests through the start's scene and its commands.</summary>
 public class GameTests
 {
     public GameTests() => EngineHost.Reset();
