@@ -211,14 +211,13 @@ public class GameTests
         Assert.DoesNotContain("Question", Run("later"));
     }
 
-    [Theory]
-    [InlineData(1)]
-    [InlineData(7)]
-    public void TheShopSellsAndEquipsSkins(int footballId)
+    [Fact]
+    public void TheShopSellsAndEquipsSkins()
     {
         PlayerPrefs.SetInt("Money", 30);
         Example.Begin();
-        Example.Find<CustomData>().CustomP[1].ID = footballId;
+        // Football's ID differs from its position, so a mix-up of the two shows.
+        Example.Find<CustomData>().CustomP[1].ID = 7;
         string screen = Run("retry", "menu 4", "shop prev", "shop buy");
         Assert.Contains("Skin:   Planet  ", screen);
         Assert.Contains("Price: COMPRAR <size=44><color=#F85151>H$ 60</color></size>", screen);
